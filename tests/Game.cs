@@ -72,7 +72,7 @@ static class Game
 		Character character = Get<Character>(player);
 		BoxCollider box = Get<BoxCollider>(prop);
 		character.transform.position = box.transform.position + side * (box.size.z / 2 + gap + 0.55f);
-		character.transform.forward = -side;
+		character.transform.forward = side * -1;
 		character.GetComponent<Rigidbody>().velocity = Vector3.zero;
 		Engine.Run(0.3f);
 		return character;

@@ -14,7 +14,7 @@ namespace UnityEngine
 		public string name
 		{
 			get { return this is Component component ? component.gameObject.name : _name; }
-			set { if (this is Component component) component.gameObject.name = value; else _name = value; }
+			set { _name = value; }
 		}
 
 		/// <summary>A component's object is copied with its children and awoken when active; anything else is copied memberwise.</summary>
@@ -77,7 +77,6 @@ namespace UnityEngine
 
 		public GameObject gameObject => this;
 		public Transform transform => (Transform)components[0];
-		public bool activeSelf => active;
 		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
 		public void SetActive(bool value)
@@ -278,7 +277,7 @@ namespace UnityEngine
 	{
 		public Vector2 sizeDelta;
 
-		public Rect rect => new Rect { width = sizeDelta.x, height = sizeDelta.y };
+		public Rect rect => new Rect { width = sizeDelta.x };
 
 		public Vector2 anchoredPosition
 		{
