@@ -77,7 +77,7 @@ namespace UnityEngine
 
 		public GameObject gameObject => this;
 		public Transform transform => (Transform)components[0];
-		public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+		public bool activeInHierarchy => active && (transform._parent == null || transform._parent.gameObject.activeInHierarchy);
 
 		public void SetActive(bool value)
 		{
@@ -179,7 +179,7 @@ namespace UnityEngine
 
 		public T GetComponentInParent<T>()
 		{
-			for (Transform t = transform; t != null; t = t.parent)
+			for (Transform t = transform; t != null; t = t._parent)
 			{
 				T found = t.GetComponent<T>();
 				if (found != null)
@@ -214,8 +214,6 @@ namespace UnityEngine
 		public Vector3 localPosition;
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
-
-		public Transform parent => _parent;
 
 		public Vector3 position
 		{
