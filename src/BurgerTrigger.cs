@@ -53,6 +53,10 @@ public class BurgerTrigger : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
+        if (other == burgerCollider)
+        {
+            hasBurger = false;
+        }
         Character character = other.GetComponentInParent<Character>();
         if (character != null)
         {

@@ -257,9 +257,9 @@ public class Character : MonoBehaviour
                 // _doubleHandWeightAdjustment. Weight 2 becomes 1.3.
                 if (_rightHand.GrabbedProp != _leftHand.GrabbedProp)
                 {
+                    carriedWeight += _rightHand.GrabbedProp.CarryWeight;
                     if (_leftHand.GrabbedProp != null)
                     { carriedWeight *= _doubleObjectWeightAdjustment; }
-                    else { carriedWeight += _rightHand.GrabbedProp.CarryWeight; }
                 }
                 else { carriedWeight *= _doubleHandWeightAdjustment; }
             }

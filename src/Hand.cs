@@ -100,9 +100,10 @@ public class Hand : MonoBehaviour
     void UpdateUngrabbed()
     #region UpdateUngrabbed
     {
-        // With grabbing off, the selection is not updated and nothing can be grabbed.
+        // With grabbing off, the selection is cleared and nothing can be grabbed.
         if (!character.CanGrab)
         {
+            _propInRange = null;
             return;
         }
         #region Prop in Range

@@ -44,12 +44,13 @@ public class TrackObject : MonoBehaviour
         originalObject = highlightTransform;
         originalPosition = highlightTransform.position;
         originalRotation = highlightTransform.rotation;
-        // With no target transforms the prop keeps its current pose and no ghost material is
-        // stored.
+        // Skipped props get no ghost material. With no target transforms the prop keeps its
+        // current pose.
+        this.ghostMaterial = ghostMaterial;
+        if (ghostMaterial != null)
+            defaultAlpha = ghostMaterial.color.a;
         if (targetTransforms != null && targetTransforms.Length > 0)
         {
-            this.ghostMaterial = ghostMaterial;
-            defaultAlpha = ghostMaterial.color.a;
             int random = Random.Range(0, targetTransforms.Length);
             targetPosition = targetTransforms[random].position;
             targetRotation = targetTransforms[random].rotation;

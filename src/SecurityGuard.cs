@@ -67,9 +67,9 @@ public class SecurityGuard : Character
             }
             else
             {
-                // Closes a door only once the guard has passed it (negative dot) and moved more
-                // than 0.8 units away.
-                if (dist > 0.8f && dot < 0f)
+                // Closes a door within 3.5 units only once the guard has passed it (negative dot)
+                // and moved more than 0.8 units away.
+                if (dist > 0.8f && dist < 3.5f && dot < 0f)
                 {
                     door.Close();
                 }

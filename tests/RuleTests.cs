@@ -37,6 +37,11 @@ public class RuleTests
 		Assert.InRange(guard.position.z - door.transform.position.z, 0.8f, 1);
 		Engine.Run(0.5f);
 		Assert.False(door.IsOpen);
+		// A door opened far behind him is left open.
+		Game.RunUntil(() => guard.position.z - door.transform.position.z > 3.5f, 5);
+		door.Open();
+		Engine.Step();
+		Assert.True(door.IsOpen);
 	}
 
 	[Fact]
@@ -57,6 +62,28 @@ public class RuleTests
 		float oneHand = body.velocity.magnitude;
 		// Weight 1.5 in one hand; the same prop in both counts 1.5 * 0.65.
 		Assert.Equal(0.65f, oneHand / bothHands, 2);
+	}
+
+	[Fact]
+	public void TwoPropsInTwoHandsWeighTheirSumScaled()
+	{
+		Game.ToGameplay();
+		// Plant A's pivot lies nearer the left socket than the chair's, so each hand takes its own prop.
+		Game.Get<Transform>("PlantA").position = Game.Get<Transform>("Chair").position + new Vector3(0.8f, 0, 0.6f);
+		Character player = Game.PlaceBeside("Player1", "Chair", Vector3.forward, 0.2f);
+		Rigidbody body = player.GetComponent<Rigidbody>();
+		Engine.SetInput("GrabL1", 1);
+		Engine.SetInput("GrabR1", 1);
+		Engine.Step();
+		Assert.Equal(new[] { "PlantA", "Chair" }, Game.Hands(player).OrderBy(hand => hand.IsRightHand).Select(hand => hand.GrabbedProp.name));
+		Engine.SetInput("Horizontal1", -1);
+		Engine.Run(1.5f);
+		float twoProps = body.velocity.magnitude;
+		Engine.SetInput("GrabL1", 0);
+		Engine.Run(1.5f);
+		float oneProp = body.velocity.magnitude;
+		// Weights 1.5 and 1.5 count (1.5 + 1.5) * 0.75; the chair alone counts 1.5.
+		Assert.Equal(1.5f, oneProp / twoProps, 2);
 	}
 
 	[Fact]
@@ -109,6 +136,36 @@ public class RuleTests
 		Assert.True(Game.RunUntil(() => ScoreTracker.Instance.Props.Count == 3, 4));
 		Assert.Contains(plantA, ScoreTracker.Instance.Props);
 		Assert.True(Vector3.Distance(plantA.transform.position, knockedB) < 0.01f);
+	}
+
+	[Fact]
+	public void PropWithNoKnockSpotsKeepsItsGhostHidden()
+	{
+		Game.Start();
+		GameObject vase = new GameObject("Vase");
+		vase.transform.SetParent(GameObject.Find("Props").transform, false);
+		vase.AddComponent<MeshRenderer>().materials = new[] { new Material() };
+		TrackObject track = vase.AddComponent<TrackObject>();
+		Engine.Run(0.1f);
+		Assert.Equal(0, track.originalObject.GetComponent<MeshRenderer>().materials[0].color.a);
+	}
+
+	[Fact]
+	public void BurgerThatLeftTheStealTriggerNoLongerCounts()
+	{
+		Game.Play(29.5f);
+		Vector3 zone = Game.Get<Transform>("StealTrigger").position;
+		Transform burger = Game.Get<Transform>("Burger");
+		Vector3 cage = burger.position;
+		burger.position = zone;
+		Engine.Step();
+		burger.position = cage;
+		Engine.Step();
+		Game.Get<Transform>("Player1").position = zone + new Vector3(-1, 0, 0);
+		Game.Get<Transform>("Player2").position = zone + new Vector3(1, 0, 0);
+		Engine.Step();
+		Assert.True(Game.In<GameplayState>());
+		Assert.NotNull(GameObject.Find("Burger"));
 	}
 
 	[Fact]
