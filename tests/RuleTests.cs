@@ -44,46 +44,31 @@ public class RuleTests
 		Assert.True(door.IsOpen);
 	}
 
-	[Fact]
-	public void CarriedWeightSlowsOneHandMoreThanBothHandsOnOneProp()
+	/// <summary>The chair in both hands counts 1.5 * 0.65; plant A in the left and the chair in the right count (1.5 + 1.5) * 0.75.</summary>
+	[Theory]
+	[InlineData("Chair", 0.65f)]
+	[InlineData("PlantA", 1.5f)]
+	public void CarriedWeightSlowsByWhatTheHandsHold(string leftProp, float oneHandOverBoth)
 	{
 		Game.ToGameplay();
+		if (leftProp == "PlantA")
+		{
+			// Plant A's pivot lies nearer the left socket than the chair's, so each hand takes its own prop.
+			Game.Get<Transform>("PlantA").position = Game.Get<Transform>("Chair").position + new Vector3(0.8f, 0, 0.6f);
+		}
 		Character player = Game.PlaceBeside("Player1", "Chair", Vector3.forward, 0.2f);
 		Rigidbody body = player.GetComponent<Rigidbody>();
 		Engine.SetInput("GrabL1", 1);
 		Engine.SetInput("GrabR1", 1);
 		Engine.Step();
-		Assert.All(Game.Hands(player), hand => Assert.NotNull(hand.GrabbedProp));
+		Assert.Equal(new[] { leftProp, "Chair" }, Game.Hands(player).OrderBy(hand => hand.IsRightHand).Select(hand => hand.GrabbedProp.name));
 		Engine.SetInput("Horizontal1", -1);
 		Engine.Run(1.5f);
 		float bothHands = body.velocity.magnitude;
 		Engine.SetInput("GrabL1", 0);
 		Engine.Run(1.5f);
 		float oneHand = body.velocity.magnitude;
-		// Weight 1.5 in one hand; the same prop in both counts 1.5 * 0.65.
-		Assert.Equal(0.65f, oneHand / bothHands, 2);
-	}
-
-	[Fact]
-	public void TwoPropsInTwoHandsWeighTheirSumScaled()
-	{
-		Game.ToGameplay();
-		// Plant A's pivot lies nearer the left socket than the chair's, so each hand takes its own prop.
-		Game.Get<Transform>("PlantA").position = Game.Get<Transform>("Chair").position + new Vector3(0.8f, 0, 0.6f);
-		Character player = Game.PlaceBeside("Player1", "Chair", Vector3.forward, 0.2f);
-		Rigidbody body = player.GetComponent<Rigidbody>();
-		Engine.SetInput("GrabL1", 1);
-		Engine.SetInput("GrabR1", 1);
-		Engine.Step();
-		Assert.Equal(new[] { "PlantA", "Chair" }, Game.Hands(player).OrderBy(hand => hand.IsRightHand).Select(hand => hand.GrabbedProp.name));
-		Engine.SetInput("Horizontal1", -1);
-		Engine.Run(1.5f);
-		float twoProps = body.velocity.magnitude;
-		Engine.SetInput("GrabL1", 0);
-		Engine.Run(1.5f);
-		float oneProp = body.velocity.magnitude;
-		// Weights 1.5 and 1.5 count (1.5 + 1.5) * 0.75; the chair alone counts 1.5.
-		Assert.Equal(1.5f, oneProp / twoProps, 2);
+		Assert.Equal(oneHandOverBoth, oneHand / bothHands, 2);
 	}
 
 	[Fact]
