@@ -171,15 +171,14 @@ public class Character : MonoBehaviour
     #region ApplyInput
     {
         // Get the input axis values scaled by the input modifier.
-        float x = _inputModifier;
         // Axis names carry the Identifier, for example Horizontal1 and Vertical1 for player 1.
         // Horizontal goes to x and Vertical to z, each scaled by _inputModifier.
-        float throttle = Input.GetAxis("Horizontal" + Identifier) * x;
+        float throttle = Input.GetAxis("Horizontal" + Identifier) * _inputModifier;
         // The combined vector is capped at _inputModifier. With the default of 0.1, a full
         // diagonal gives (0.1, 0, 0.1), length 0.141, which is scaled back to 0.1 so diagonals are
         // not faster. A centred stick leaves _targetForward unchanged, so the body keeps turning
         // toward the last direction held.
-        float rudder = Input.GetAxis("Vertical" + Identifier) * x;
+        float rudder = Input.GetAxis("Vertical" + Identifier) * _inputModifier;
 
         // Set the input to a new vector forward of throttle and rudder.
         _input = new Vector3(throttle, 0, rudder);
@@ -326,11 +325,11 @@ public class Character : MonoBehaviour
             // The pull distance per step is the character's speed times the step length. At 5
             // units/s with 0.02 s steps, the prop moves 0.1 toward the character. A character at
             // rest pulls nothing.
-            Vector3 moveForce2 = directionNormalized * _rigidBody.velocity.magnitude * Time.fixedDeltaTime;
+            Vector3 pullForce = directionNormalized * _rigidBody.velocity.magnitude * Time.fixedDeltaTime;
 
             // The pull is queued here, not applied. The prop averages every queued entry in its
             // own FixedUpdate, so pulls from both characters on one prop are combined.
-            grabbedProp.Forces.Add(moveForce2);
+            grabbedProp.Forces.Add(pullForce);
         }
         #endregion
     }

@@ -7,7 +7,7 @@ public class FlowManager : MonoBehaviour
 
 	private static FlowManager _instance;
 
-	[HeaderAttribute("States")]
+	[Header("States")]
 	[SerializeField] private List<StateLink> _stateLinks = new List<StateLink>();
 
 	[SerializeField] private State _beginState;

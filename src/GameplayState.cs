@@ -115,9 +115,9 @@ public class GameplayState : StateComponent
 	/// _alertTransform.
 	/// </summary>
 	private void Alert(float delay){
-		_alertTransform.DOPunchScale(Vector3.one * 0.6f, 0.3f, 1, 1.0f).SetDelay(delay).OnComplete((() => {
+		_alertTransform.DOPunchScale(Vector3.one * 0.6f, 0.3f, 1, 1.0f).SetDelay(delay).OnComplete(() => {
 			Alert(0.348f);
-		}));
+		});
 	}
 
 	void OpenCage()

@@ -163,7 +163,7 @@ public class Hand : MonoBehaviour
             if (orderedProps.Count > 0)
             {
                 Prop closestProp = orderedProps[0];
-                Vector3 closestPoint = closestProp.Collider.ClosestPoint(_targetSocket.transform.position);
+                Vector3 closestPoint = closestProp.Collider.ClosestPoint(_targetSocket.position);
 
                 // If the vector between the closest point on the collider and the target is
                 //  roughly close and in range to the closest point on the object's collider,
@@ -173,7 +173,7 @@ public class Hand : MonoBehaviour
 
                 // Range is measured to the collider surface. Hamburgers allow double: 1.0 instead
                 // of 0.5.
-                if ((closestPoint - _targetSocket.transform.position).magnitude <= maxGrabRange)
+                if ((closestPoint - _targetSocket.position).magnitude <= maxGrabRange)
                 {
                     _propInRange = closestProp;
                 }
@@ -184,10 +184,10 @@ public class Hand : MonoBehaviour
         #region Selected Prop Out of Range
         {
             // If a prop is selected, get its closest point from the hand socket.
-            Vector3 closestPoint = _propInRange.Collider.ClosestPoint(_targetSocket.transform.position);
+            Vector3 closestPoint = _propInRange.Collider.ClosestPoint(_targetSocket.position);
 
             // If the closest point and the hand socket's magnitude is not close...
-            if ((closestPoint - _targetSocket.transform.position).magnitude >= _maxDistanceFromClosestProp)
+            if ((closestPoint - _targetSocket.position).magnitude >= _maxDistanceFromClosestProp)
                 #region
             {
                 // Clear the selected prop.

@@ -23,7 +23,7 @@ public class OutroGoodState : StateComponent
 	{
 		yield return new WaitForSeconds(1.0f);
 
-		truckObj.gameObject.SetActive(true);
+		truckObj.SetActive(true);
 		truckObj.transform.DOLocalMoveX(20, 2.0f);
 
 		yield return new WaitForSeconds(2f);

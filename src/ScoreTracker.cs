@@ -205,8 +205,8 @@ public class TrackObject : MonoBehaviour
             outlines[z].enabled = toggle;
             // The ghost alpha is scaled from the material's alpha captured at setup, so 0 hides it
             // and 1 restores it.
-            Color newC = ghostMaterial.color;
-            ghostMaterial.color = new Color(newC.r, newC.g, newC.b, alpha * defaultAlpha);
+            Color color = ghostMaterial.color;
+            ghostMaterial.color = new Color(color.r, color.g, color.b, alpha * defaultAlpha);
         }
     }
 }
@@ -355,14 +355,13 @@ public class ScoreTracker : MonoBehaviour
             {
                 Props.Add(prop);
             }
-            Transform transform = trackObj.transform;
             if (trackObj.skipRepair)
             {
                 // Skipped props get no ghost; their own transform serves as the original pose.
                 trackObj.Initialize(trackObj.transform, null);
                 continue;
             }
-            TrackObject highlightObject = Instantiate(transform, transform.position, transform.rotation, highlightGO.transform).GetComponent<TrackObject>();
+            TrackObject highlightObject = Instantiate(trackObj.transform, trackObj.transform.position, trackObj.transform.rotation, highlightGO.transform).GetComponent<TrackObject>();
             // Each prop gets its own material copy, so fading one ghost does not affect the
             // others.
             Material mat = Instantiate(ghostMaterial);
@@ -371,9 +370,8 @@ public class ScoreTracker : MonoBehaviour
             Component[] components = highlightObject.GetComponentsInChildren<Component>(true);
             for (int y = 0; y < components.Length; y++)
             {
-                if (components[y] is MeshRenderer)
+                if (components[y] is MeshRenderer renderer)
                 {
-                    MeshRenderer renderer = components[y] as MeshRenderer;
                     Material[] materials = new Material[renderer.materials.Length];
                     for (int m = 0; m < renderer.materials.Length; m++)
                     {

@@ -75,7 +75,6 @@ namespace UnityEngine
 			Engine.objects.Add(this);
 		}
 
-		public GameObject gameObject => this;
 		public Transform transform => (Transform)components[0];
 		public bool activeInHierarchy => active && (transform._parent == null || transform._parent.gameObject.activeInHierarchy);
 
