@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on, grouped by part.
+/// The rules that the features rest on, grouped by part.
 /// </summary>
 public class RuleTests
 {

@@ -3,9 +3,9 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test for each job of the game, through example/'s scene and the inputs a player gives.
+/// One test for each feature of the game, through example/'s scene and the inputs a player gives.
 /// </summary>
-public class JobTests
+public class FeatureTests
 {
 	[Fact]
 	public void BootHidesCursorAndShowsSplashUntilMenu()
